@@ -2138,7 +2138,7 @@ namespace MoneyManager
         {
             StringBuilder sb = new StringBuilder();
             byte[] buf = new byte[8192];
-            HttpWebRequest request = (HttpWebRequest) WebRequest.Create("http://finance.yahoo.com/d/quotes.csv?s=" + stockSymbol + "&f=sl1d1t1c1ohgv&e=.csv");
+            HttpWebRequest request = (HttpWebRequest) WebRequest.Create(mmEnvironmentSettings.stockQuoteUrl + stockSymbol + "&f=sl1d1t1c1ohgv&e=.csv");
 
             HttpWebResponse response = (HttpWebResponse) request.GetResponse();
             Stream resStream = response.GetResponseStream();

@@ -1,6 +1,4 @@
 using SourceGrid2;
-using SourceGrid2.Styles;
-using SourceGrid2.Editors;
 using System.Windows.Forms;
 
 namespace MoneyManager

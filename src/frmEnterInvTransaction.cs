@@ -3,7 +3,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Data;
-using mmUtilities;
 
 namespace MoneyManager
 {
@@ -392,6 +391,7 @@ namespace MoneyManager
 				// to the table.
 				DataRow bTR = mgr.GetStockInvestmentTransactionRow(acctName, transID);
 				bTR["Date"] = transRow["Date"];
+				bTR["TransCode"] = transRow["TransCode"];
 				bTR["Num Shares"] = transRow["Num Shares"];
 				bTR["Price Per Share"] = transRow["Price Per Share"];
 				bTR["Commission"] = transRow["Commission"];				
@@ -443,11 +443,14 @@ namespace MoneyManager
 				}
 				
 				textBoxPPS.Text = mmUtility.mmGetStringFromNumber(Convert.ToDouble(transRow["Price Per Share"]));
-				textBoxNumber.Text = mmUtility.mmGetStringFromNumber(Convert.ToDouble(transRow["Num Shares"]));
-				textBoxCommission.Text = mmUtility.mmGetStringFromNumber(Convert.ToDouble(transRow["Commission"]));
+				if (transRow["Num Shares"] != System.DBNull.Value)
+					textBoxNumber.Text = mmUtility.mmGetStringFromNumber(Convert.ToDouble(transRow["Num Shares"]));
+				if (transRow["Commission"] != System.DBNull.Value)
+					textBoxCommission.Text = mmUtility.mmGetStringFromNumber(Convert.ToDouble(transRow["Commission"]));
 				textBoxNotes.Text = transRow["Notes"].ToString();
 				dateTimePicker.Text = transRow["Date"].ToString();
-				textBoxAmount.Text =mmUtility.mmGetStringFromNumber(Convert.ToDouble(transRow["Amount"]));
+				if (transRow["Amount"] != System.DBNull.Value)
+					textBoxAmount.Text =mmUtility.mmGetStringFromNumber(Convert.ToDouble(transRow["Amount"]));
 
 				// Populate
 				DataTable payeeTable = mgr.GetDataTable("PayeeTable");

@@ -6,8 +6,6 @@ using System.Windows.Forms;
 
 using SourceGrid2;
 using Cells = SourceGrid2.Cells;
-using DataGridColumns = SourceGrid2.DataGridColumns;
-using CellControllers = SourceGrid2.CellControllers;
 using SourceGrid2.VisualModels;
 using SourceGrid2.BehaviorModels;
 

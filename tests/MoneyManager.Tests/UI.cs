@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MoneyManager.Tests
+{
+	/// <summary>Drives the program's forms as a user would: finds controls by name, answers
+	/// message boxes, and makes temporary files.</summary>
+	static class UI
+	{
+		public static T Find<T>(Control root, string name) where T : Control
+		{
+			return (T)root.Controls.Find(name, true).Single();
+		}
+
+		public static void Set(Control root, string name, string text)
+		{
+			Find<Control>(root, name).Text = text;
+		}
+
+		public static void Click(Control root, string name)
+		{
+			Find<Button>(root, name).PerformClick();
+		}
+
+		/// <summary>Runs the action while every message box it opens is answered; returns the
+		/// messages shown.</summary>
+		public static List<string> Answering(DialogResult answer, Action action)
+		{
+			List<string> shown = new List<string>();
+			Timer timer = new Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+				{
+					FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+					shown.Add((string)text.GetValue(box));
+					Button button = box.Controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == answer);
+					if (button != null)
+						button.PerformClick();
+					else
+						box.Close();
+				}
+			};
+			timer.Start();
+			try { action(); }
+			finally { timer.Stop(); timer.Dispose(); }
+			return shown;
+		}
+
+		public static List<string> Messages(Action action)
+		{
+			return Answering(DialogResult.OK, action);
+		}
+
+		public static string TempFile(string extension)
+		{
+			return Path.Combine(Path.GetTempPath(), "mmtest-" + Guid.NewGuid().ToString("N") + extension);
+		}
+
+		/// <summary>Creates an account through the account dialog, as Accounts > New Account does.</summary>
+		public static void NewAccount(MoneyMgr mgr, string name, string type, string initialBalance)
+		{
+			frmCheckingAccountDetails dialog = new frmCheckingAccountDetails(mgr, null, null);
+			dialog.Show();
+			Set(dialog, "textBoxName", name);
+			Find<ComboBox>(dialog, "flatComboBoxType").Text = type;
+			Set(dialog, "textBoxInitBal", initialBalance);
+			Click(dialog, "buttonOK");
+			dialog.Dispose();
+		}
+	}
+}
