@@ -42,7 +42,7 @@ namespace MoneyManager.Tests
 				{
 					FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
 					shown.Add((string)text.GetValue(box));
-					Button button = box.Controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == answer);
+					Button button = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == answer.ToString());
 					if (button != null)
 						button.PerformClick();
 					else
@@ -53,6 +53,43 @@ namespace MoneyManager.Tests
 			try { action(); }
 			finally { timer.Stop(); timer.Dispose(); }
 			return shown;
+		}
+
+		/// <summary>Runs the action; each dialog of type T that it opens is handed to fill, which
+		/// enters the user's input and presses a button.</summary>
+		public static void WithDialog<T>(Action<T> fill, Action action) where T : Form
+		{
+			List<T> handled = new List<T>();
+			Timer timer = new Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				foreach (T dialog in Application.OpenForms.OfType<T>().Where(f => f.Visible && !handled.Contains(f)).ToList())
+				{
+					handled.Add(dialog);
+					fill(dialog);
+				}
+			};
+			timer.Start();
+			try { action(); }
+			finally { timer.Stop(); timer.Dispose(); }
+		}
+
+		/// <summary>Sends a key to a control as if the user pressed it there.</summary>
+		public static void Key(Control control, Keys key)
+		{
+			control.GetType().GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] {new KeyEventArgs(key)});
+		}
+
+		/// <summary>Puts a screen in a shown window, as the main window's content area does.</summary>
+		public static T Host<T>(T screen) where T : Control
+		{
+			Form host = new Form();
+			host.ClientSize = new System.Drawing.Size(672, 576);
+			screen.Dock = DockStyle.Fill;
+			host.Controls.Add(screen);
+			host.Show();
+			return screen;
 		}
 
 		public static List<string> Messages(Action action)
