@@ -448,7 +448,7 @@ namespace MoneyManager
 				if (transRow["Commission"] != System.DBNull.Value)
 					textBoxCommission.Text = mmUtility.mmGetStringFromNumber(Convert.ToDouble(transRow["Commission"]));
 				textBoxNotes.Text = transRow["Notes"].ToString();
-				dateTimePicker.Text = transRow["Date"].ToString();
+				dateTimePicker.Value = Convert.ToDateTime(transRow["Date"]);
 				if (transRow["Amount"] != System.DBNull.Value)
 					textBoxAmount.Text =mmUtility.mmGetStringFromNumber(Convert.ToDouble(transRow["Amount"]));
 

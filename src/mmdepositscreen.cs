@@ -287,7 +287,7 @@ namespace MoneyManager
 		    	    }
 		    	    myNewRow["Holder Name"]     = holderName.Text;
 		    	    // Dates are stored as the picker's text in the short date pattern, and Load
-		    	    // puts that same text back into the picker.
+		    	    // puts that date back into the picker.
 		    	    myNewRow["Date of Deposit"] = depositDateTimePicker.Text;
                     // Checks stop at the first blank or invalid field, and the screen stays open
                     // so the user can correct it.
@@ -350,11 +350,11 @@ namespace MoneyManager
 		                foreach (DataRow row in mgr.GetDataTable(currentAcctName).Rows)
 		                {
 		    		    holderName.Text           = row["Holder Name"].ToString();
-		    		    depositDateTimePicker.Text= Convert.ToString(row["Date of Deposit"]);
+		    		    depositDateTimePicker.Value= Convert.ToDateTime(row["Date of Deposit"]);
 		    		    depAmt.Text               = mmUtility.mmGetStringFromNumber(Convert.ToDouble(row["Deposit Amount"]));
 		    		    depIntRate.Text           = mmUtility.mmGetStringFromNumber(Convert.ToDouble(row["Interest Rate"]));
 		    		    depMaturityAmt.Text       = mmUtility.mmGetStringFromNumber(Convert.ToDouble(row["Maturity Amount"]));
-		    		    depMaturityDateTimePicker.Text = Convert.ToString(row["Maturity Date"]);
+		    		    depMaturityDateTimePicker.Value = Convert.ToDateTime(row["Maturity Date"]);
 		                }
 		    	    }
 		    	}

@@ -7,9 +7,20 @@ using System.Windows.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: MoneyManager.Tests.CloseForms]
 
 namespace MoneyManager.Tests
 {
+	/// <summary>Closes every window a test left open.</summary>
+	public class CloseForms : Xunit.Sdk.BeforeAfterTestAttribute
+	{
+		public override void After(MethodInfo methodUnderTest)
+		{
+			foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+				form.Dispose();
+		}
+	}
+
 	/// <summary>Drives the program's forms as a user would: finds controls by name, answers
 	/// message boxes, and makes temporary files.</summary>
 	static class UI
@@ -64,7 +75,8 @@ namespace MoneyManager.Tests
 			timer.Interval = 50;
 			timer.Tick += delegate
 			{
-				foreach (T dialog in Application.OpenForms.OfType<T>().Where(f => f.Visible && !handled.Contains(f)).ToList())
+				// A dialog is filled once its modal loop runs, when it has its window.
+				foreach (T dialog in Application.OpenForms.OfType<T>().Where(f => f.Modal && f.IsHandleCreated && !handled.Contains(f)).ToList())
 				{
 					handled.Add(dialog);
 					fill(dialog);
@@ -75,10 +87,27 @@ namespace MoneyManager.Tests
 			finally { timer.Stop(); timer.Dispose(); }
 		}
 
+		/// <summary>The data the main window has open.</summary>
+		public static MoneyMgr Manager(frmMain main)
+		{
+			return (MoneyMgr)typeof(frmMain).GetField("mgr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+		}
+
 		/// <summary>Sends a key to a control as if the user pressed it there.</summary>
 		public static void Key(Control control, Keys key)
 		{
 			control.GetType().GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] {new KeyEventArgs(key)});
+		}
+
+		/// <summary>Clicks a grid cell with the mouse.</summary>
+		public static void ClickCell(SourceGrid2.Grid grid, int row, int column)
+		{
+			int x = 2;
+			for (int c = 0; c < column; c++)
+				x += grid.Columns[c].Width;
+			MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, x, row * 20 + 2, 0);
+			foreach (string handler in new[] {"OnMouseDown", "OnMouseClick"})
+				grid.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] {e});
 		}
 
 		/// <summary>Puts a screen in a shown window, as the main window's content area does.</summary>
