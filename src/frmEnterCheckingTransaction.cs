@@ -125,9 +125,9 @@ namespace MoneyManager
 			this.buttonCategory.BackColor = System.Drawing.Color.SlateGray;
 			this.buttonCategory.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
 			this.buttonCategory.ForeColor = System.Drawing.Color.Cornsilk;
-			this.buttonCategory.Location = new System.Drawing.Point(368, 88);
+			this.buttonCategory.Location = new System.Drawing.Point(368, 86);
 			this.buttonCategory.Name = "buttonCategory";
-			this.buttonCategory.Size = new System.Drawing.Size(40, 20);
+			this.buttonCategory.Size = new System.Drawing.Size(40, 24);
 			this.buttonCategory.Text = "...";
 			this.buttonCategory.Click += new System.EventHandler(this.buttonCategory_Click);
 			this.groupBox1.Controls.Add(this.buttonCategory);

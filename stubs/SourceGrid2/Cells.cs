@@ -114,9 +114,13 @@ namespace SourceGrid2.VisualModels
 				e.Graphics.FillRectangle(brush, p_ClientRectangle);
 		}
 
-		public void DrawCell(Cells.Real.Cell p_Cell, Position p_CellPosition, PaintEventArgs e, Rectangle p_ClientRectangle)
+		/// <summary>Paints the background, then the selection colour when it is not Empty, then the text.</summary>
+		public void DrawCell(Cells.Real.Cell p_Cell, Position p_CellPosition, PaintEventArgs e, Rectangle p_ClientRectangle, Color selection)
 		{
 			DrawCell_Background(p_Cell, p_CellPosition, e, p_ClientRectangle);
+			if (selection != Color.Empty)
+				using (SolidBrush brush = new SolidBrush(selection))
+					e.Graphics.FillRectangle(brush, p_ClientRectangle);
 			TextFormatFlags flags = TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis;
 			if (TextAlignment == ContentAlignment.MiddleRight || TextAlignment == ContentAlignment.TopRight || TextAlignment == ContentAlignment.BottomRight)
 				flags |= TextFormatFlags.Right;
