@@ -19,8 +19,6 @@ namespace SourceGrid2.Cells.Real
 	{
 		private static VisualModels.Common defaultModel = new VisualModels.Common();
 
-		public Cell(object value) : this(value, null) {}
-
 		public Cell(object value, Type type)
 		{
 			Value = value;
@@ -139,10 +137,7 @@ namespace SourceGrid2.DataModels
 	{
 		public EditorBase(Type type)
 		{
-			ValueType = type;
 		}
-
-		public Type ValueType { get; private set; }
 
 		public virtual string ValueToDisplayString(object value)
 		{
@@ -161,6 +156,5 @@ namespace SourceGrid2.BehaviorModels
 		void OnClick(PositionEventArgs e);
 		void OnDoubleClick(PositionEventArgs e);
 		void OnKeyDown(PositionKeyEventArgs e);
-		bool CanReceiveFocus { get; }
 	}
 }

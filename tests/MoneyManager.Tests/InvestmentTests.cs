@@ -71,7 +71,7 @@ namespace MoneyManager.Tests
 
 		private string[] Row(SourceGrid2.Grid grid, int row)
 		{
-			return Enumerable.Range(0, grid.ColumnsCount).Select(c => grid[row, c].GetDisplayText()).ToArray();
+			return Enumerable.Range(0, grid.Columns.Count).Select(c => grid[row, c].GetDisplayText()).ToArray();
 		}
 
 		[Fact]
