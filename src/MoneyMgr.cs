@@ -58,43 +58,50 @@ namespace MoneyManager
 			Inflater zipInf = new Inflater(true);
 
 
-			if(encrypt==true) 
+			try
 			{
-				DESCryptoServiceProvider desp = new DESCryptoServiceProvider();
-				int bitLength = 8;
-				int loop = 0;
-				int len = key.Length;
-				byte[] byte_key = new Byte[bitLength];
-
-				if(len > bitLength)
-					len = bitLength; // this takes care of inputs
-
-				for( loop = 0;  loop < (len-1);  loop++ )
+				if(encrypt==true) 
 				{
-					byte_key[ loop ] = Convert.ToByte( key[ loop ] ) ;
-				}
-				Byte[] byte_vector = new Byte [ bitLength ];
+					DESCryptoServiceProvider desp = new DESCryptoServiceProvider();
+					int bitLength = 8;
+					int loop = 0;
+					int len = key.Length;
+					byte[] byte_key = new Byte[bitLength];
+
+					if(len > bitLength)
+						len = bitLength; // this takes care of inputs
+
+					for( loop = 0;  loop < (len-1);  loop++ )
+					{
+						byte_key[ loop ] = Convert.ToByte( key[ loop ] ) ;
+					}
+					Byte[] byte_vector = new Byte [ bitLength ];
 	            
-				CryptoStream csr = new CryptoStream(fs, desp.CreateDecryptor(byte_key, byte_vector), CryptoStreamMode.Read);
-				myStream = csr;
+					CryptoStream csr = new CryptoStream(fs, desp.CreateDecryptor(byte_key, byte_vector), CryptoStreamMode.Read);
+					myStream = csr;
 
-				if(compress==true)
-				{
-					myStream = new InflaterInputStream(csr, zipInf);
+					if(compress==true)
+					{
+						myStream = new InflaterInputStream(csr, zipInf);
+					}
+					reader = new XmlTextReader(myStream);
 				}
-				reader = new XmlTextReader(myStream);
+				else
+				{
+					myStream = fs;
+					if(compress==true)
+					{
+						myStream = new InflaterInputStream(fs, zipInf);
+					}
+					reader = new XmlTextReader(myStream);
+				}
+				ds.ReadXml(reader,XmlReadMode.ReadSchema);
+				reader.Close();
 			}
-			else
+			finally
 			{
-				myStream = fs;
-				if(compress==true)
-				{
-					myStream = new InflaterInputStream(fs, zipInf);
-				}
-				reader = new XmlTextReader(myStream);
+				fs.Close();
 			}
-            ds.ReadXml(reader,XmlReadMode.ReadSchema);
-            reader.Close();
 
 			if(ds.HasErrors == true)
 			{

@@ -181,6 +181,14 @@ namespace MoneyManager
 				return;
 
 			string nameUsed = "The name " + name + " is already used. Please choose another name.";
+			foreach (DataRow accountRow in mgr.GetDataTable("AccountListTable").Rows)
+			{
+				if (accountRow["Account Name"].ToString() != acctName && String.Compare(accountRow["Account Name"].ToString(), name, true) == 0)
+				{
+					mmUtility.showMessageBox(nameUsed);
+					return;
+				}
+			}
 			DataRow row;
 			if (acctName == null)
 			{

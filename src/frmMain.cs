@@ -454,6 +454,7 @@ namespace MoneyManager
 
 		private void frmMain_Closed(object sender, System.EventArgs e)
 		{
+			Directory.CreateDirectory(Path.GetDirectoryName(mmEnvironmentSettings.iniFile));
 			iniManager.save(mmEnvironmentSettings.iniFile);
 		}
 	}

@@ -401,6 +401,8 @@ namespace MoneyManager
 			if (DialogResult.Yes == MessageBox.Show("Are you sure you want to delete this account?",
 				mmTextStrings.messageBoxConfirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question))
 			{
+				foreach (DataRow transferRow in mgr.GetDataTable(acctName).Select("TransCode = 'T'"))
+					mgr.DeleteCheckingDataRow(acctName, (int)transferRow["Trans ID"], false);
 				mgr.DeleteAccount(acctName);
 				frmMain.ShowAccountListScreen();
 			}

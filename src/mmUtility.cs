@@ -35,7 +35,7 @@ namespace MoneyManager
 		public static bool mmIsStringDouble(string text, string message, bool show)
 		{
 			double number;
-			if (text != null && text.Trim() != "" && Double.TryParse(text, System.Globalization.NumberStyles.Any, null, out number))
+			if (text != null && text.Trim() != "" && Double.TryParse(text, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, null, out number))
 			{
 				return true;
 			}

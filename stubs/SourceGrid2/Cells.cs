@@ -119,7 +119,7 @@ namespace SourceGrid2.VisualModels
 			if (selection != Color.Empty)
 				using (SolidBrush brush = new SolidBrush(selection))
 					e.Graphics.FillRectangle(brush, p_ClientRectangle);
-			TextFormatFlags flags = TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis;
+			TextFormatFlags flags = TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix;
 			if (TextAlignment == ContentAlignment.MiddleRight || TextAlignment == ContentAlignment.TopRight || TextAlignment == ContentAlignment.BottomRight)
 				flags |= TextFormatFlags.Right;
 			else if (TextAlignment == ContentAlignment.MiddleCenter || TextAlignment == ContentAlignment.TopCenter || TextAlignment == ContentAlignment.BottomCenter)

@@ -35,7 +35,7 @@ namespace MoneyManager.Tests
 		public void EmptyOrUsedNameGivesMessageAndAddsNothing()
 		{
 			UI.NewAccount(mgr, "Bank", "Checking", "0");
-			Assert.Single(UI.Messages(() => UI.NewAccount(mgr, "Bank", "Deposits", "0")));
+			Assert.Single(UI.Messages(() => UI.NewAccount(mgr, "bank", "Deposits", "0")));
 			Assert.Single(UI.Messages(() => UI.NewAccount(mgr, "  ", "Checking", "0")));
 			Assert.Single(UI.Messages(() => UI.NewAccount(mgr, "PayeeTable", "Checking", "0")));
 			Assert.Equal(1, mgr.GetDataTable("AccountListTable").Rows.Count);
@@ -72,9 +72,10 @@ namespace MoneyManager.Tests
 			UI.NewAccount(mgr, "Bank", "Checking", "0");
 			UI.NewAccount(mgr, "Cash", "Checking", "0");
 			frmCheckingAccountDetails dialog = Edit("Bank");
-			UI.Set(dialog, "textBoxName", "Cash");
+			UI.Set(dialog, "textBoxName", "cash");
 			Assert.Single(UI.Messages(() => UI.Click(dialog, "buttonOK")));
 			Assert.Equal("Checking", mgr.GetAccountType("Bank"));
+			Assert.Null(mgr.GetDataTable("cash"));
 		}
 
 		[Fact]

@@ -111,6 +111,21 @@ namespace MoneyManager.Tests
 		}
 
 		[Fact]
+		public void DeleteAccountRemovesItsTransfersFromTheOtherAccount()
+		{
+			mmCheckingRegister register = UI.Host(new mmCheckingRegister(mgr, "Bank", main));
+			Enter(register, "buttonNew", 2, "Cash", "100", null, 0);
+			Enter(register, "buttonNew", 0, "Grocer", "50", null, 0);
+			mmCheckingRegister cash = UI.Host(new mmCheckingRegister(mgr, "Cash", main));
+
+			UI.Answering(DialogResult.Yes, () => UI.Click(cash, "buttonDelAccount"));
+
+			Assert.Null(mgr.GetDataTable("Cash"));
+			Assert.Single(mgr.GetDataTable("Bank").Rows.Cast<DataRow>());
+			Assert.Equal(950, mgr.GetAccountBalance("Bank"));
+		}
+
+		[Fact]
 		public void EnterKeyOpensTheFocusedTransaction()
 		{
 			mmCheckingRegister register = UI.Host(new mmCheckingRegister(mgr, "Bank", main));

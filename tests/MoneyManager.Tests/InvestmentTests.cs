@@ -119,6 +119,17 @@ namespace MoneyManager.Tests
 		}
 
 		[Fact]
+		public void PriceTheConversionRefusesGivesTheMessage()
+		{
+			ShowPortfolio();
+			frmEnterInvTransaction dialog = new frmEnterInvTransaction(mgr, "Soft", "Stocks", 2, 0);
+			dialog.Show();
+			UI.Set(dialog, "textBoxPPS", "(20)");
+			Assert.Equal(new[] {"Price Per Share is blank or invalid"}, UI.Messages(() => UI.Click(dialog, "buttonOK")));
+			Assert.Equal(0, mgr.GetDataTable("Soft").Rows.Count);
+		}
+
+		[Fact]
 		public void NewInvestmentWithEmptyOrUsedNameGivesMessage()
 		{
 			ShowPortfolio();

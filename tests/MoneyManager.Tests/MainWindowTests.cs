@@ -75,6 +75,8 @@ namespace MoneyManager.Tests
 			main.OpenFile(file, "secret1", true);
 
 			Assert.Single(UI.Messages(() => Assert.False(main.OpenFile(file, "wrongpw", true))));
+			// The failed open let go of the file, so Save writes it.
+			Assert.Empty(UI.Messages(() => Assert.True(main.SaveFile(file, "secret1", true))));
 			Assert.Single(UI.Messages(() => Assert.False(main.OpenFile(file + ".missing", "", false))));
 
 			Assert.Equal(4, ((SourceGrid2.Grid)Screen()).RowsCount);
@@ -83,10 +85,11 @@ namespace MoneyManager.Tests
 		}
 
 		[Fact]
-		public void LastFileIsKeptInSettingsBetweenRuns()
+		public void LastFileIsKeptInSettingsBetweenRunsInANewSettingsFolder()
 		{
 			string file = UI.TempFile(".xml");
 			Assert.True(main.SaveFile(file, "", false));
+			mmEnvironmentSettings.iniFile = Path.Combine(UI.TempFile(""), "MoneyManager.ini");
 			main.Close();
 
 			Assert.Equal(file, new mmIniManager(mmEnvironmentSettings.iniFile, false).getKeyValue("LastFile"));
