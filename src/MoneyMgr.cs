@@ -148,14 +148,18 @@ namespace MoneyManager
 		/// </summary>
 		public bool Convert_2_To_3_CurrentVersion(string currentFileName,bool encrypt, string currentPassword)
 		{
+			// The data set read from the file holds its text already decrypted and inflated.
+			DataSet oldDS = ds;
 			ds = new DataSet(dsName);
 			
 			init();
 			//chg float to double
-			string newFileName = Path.GetDirectoryName(currentFileName) + "\\" + Path.GetFileNameWithoutExtension(currentFileName) + "_bak." + "xml";
-			string newFileName2 = Path.GetDirectoryName(currentFileName) + "\\" + Path.GetFileNameWithoutExtension(currentFileName) + "_tmp." + "xml";
-			File.Copy(currentFileName,newFileName);
-			StreamReader fsr = new StreamReader(currentFileName);
+			string newFileName = Path.Combine(Path.GetDirectoryName(currentFileName), Path.GetFileNameWithoutExtension(currentFileName) + "_bak." + "xml");
+			string newFileName2 = Path.Combine(Path.GetDirectoryName(currentFileName), Path.GetFileNameWithoutExtension(currentFileName) + "_tmp." + "xml");
+			File.Copy(currentFileName,newFileName,true);
+			StringWriter oldXml = new StringWriter();
+			oldDS.WriteXml(oldXml, XmlWriteMode.WriteSchema);
+			StringReader fsr = new StringReader(oldXml.ToString());
 			StreamWriter fsw = new StreamWriter(newFileName2);
 
 			string myLine="";
@@ -168,17 +172,17 @@ namespace MoneyManager
 			fsr.Close();
 			fsw.Close();
 
-			File.Delete(currentFileName);
-			File.Move(newFileName2,currentFileName);
-
+			// The original file keeps its encryption and compression; the converted text is read
+			// from the temporary file, which is then removed.
 			DataSet tempDS = new DataSet(dsName);
-			FileStream fs = new FileStream(currentFileName, FileMode.Open);
+			FileStream fs = new FileStream(newFileName2, FileMode.Open);
 			XmlTextReader reader = null;
 
 			reader = new XmlTextReader(fs);
 
 			tempDS.ReadXml(reader,XmlReadMode.ReadSchema);
 			reader.Close();
+			File.Delete(newFileName2);
 
 			if(tempDS.HasErrors == true)
 			{
@@ -200,9 +204,10 @@ namespace MoneyManager
 
 		public bool Save(string fileName, bool encrypt, string key, bool compress)
 		{
+			FileStream fs = null;
 			try{
 				ds.AcceptChanges();
-				FileStream fs = new FileStream(fileName, FileMode.Create);
+				fs = new FileStream(fileName, FileMode.Create);
 				Deflater compresser = new Deflater(Deflater.DEFAULT_COMPRESSION,true);
 				Stream myStream = fs;
 				XmlTextWriter writer = null;
@@ -250,6 +255,8 @@ namespace MoneyManager
 			}
 			catch
 			{
+				if(fs != null)
+					fs.Close();
 				return false;
 			}
 			return true;
@@ -278,7 +285,7 @@ namespace MoneyManager
                 foreach(DataRow row in GetDataTable(acctName).Rows)
                 {
                     myLine2 = "";
-                    myLine2 += row["Holder Name"].ToString();
+                    myLine2 += mmUtility.mmGetCSVField(row["Holder Name"].ToString());
                     myLine2 += ",";
                     myLine2 += Convert.ToDateTime(row["Date of Deposit"]).ToShortDateString();
                     myLine2 += ",";
@@ -339,9 +346,9 @@ namespace MoneyManager
 				if(row.ItemArray[0] != null)
 				{
                     myLine = "";
-                    myLine += row["Account Name"].ToString() + ",";
-                    myLine += row["Fund Name"].ToString() + ",";
-                    myLine += row["Symbol"].ToString() + ",";
+                    myLine += mmUtility.mmGetCSVField(row["Account Name"].ToString()) + ",";
+                    myLine += mmUtility.mmGetCSVField(row["Fund Name"].ToString()) + ",";
+                    myLine += mmUtility.mmGetCSVField(row["Symbol"].ToString()) + ",";
                     myLine += mmUtility.mmGetNFStringFromNumber(Convert.ToDouble(row["Total Shares"])) + ",";
                     myLine += mmUtility.mmGetNFStringFromNumber(Convert.ToDouble(row["Current Price"])) + ",";
                     double val = Convert.ToDouble(row["Current Price"]) * Convert.ToDouble(row["Total Shares"]);
@@ -433,9 +440,9 @@ namespace MoneyManager
 					{
 						amount = -amount;
 					}
-					myLine += payeeName + ",";
+					myLine += mmUtility.mmGetCSVField(payeeName) + ",";
 					myLine += mmUtility.mmGetNFStringFromNumber(amount) + ",";
-					myLine += row["Trans Number"].ToString() + ",";
+					myLine += mmUtility.mmGetCSVField(row["Trans Number"].ToString()) + ",";
 					string categoryName = "";
 					if (row["Category"] != System.DBNull.Value)
 					{
@@ -461,9 +468,9 @@ namespace MoneyManager
 					{
 						myLine += "";
 					}
-					myLine += "," + categoryName + ",";
+					myLine += "," + mmUtility.mmGetCSVField(categoryName) + ",";
 
-					myLine += row["Notes"].ToString();
+					myLine += mmUtility.mmGetCSVField(row["Notes"].ToString());
 					sr.WriteLine(myLine);
 				}
 			}
@@ -596,6 +603,7 @@ namespace MoneyManager
 				{
 					sw.WriteLine(myLine);
 				}
+				sr.Close();
 			}
 			sw.WriteLine("</style></head><body>");
 			sw.WriteLine("<p> Date:" + DateTime.Now.ToShortDateString() + "</p>");
@@ -2099,7 +2107,7 @@ namespace MoneyManager
 					{
 						foreach(DataRow drow in GetDataTable(acctName).Rows)
 						{
-							balance = (double)drow["Deposit Amount"];
+							balance += (double)drow["Deposit Amount"];
 						}
 					}
 					break;
@@ -2178,7 +2186,7 @@ namespace MoneyManager
 			{
 				throw new Exception("Unable to get data");
 			}
-            return Convert.ToDouble(stockStrs[1].ToString());
+            return Convert.ToDouble(stockStrs[1].ToString(), CultureInfo.InvariantCulture);
         }
 
 		public bool updateStockPricesFromWeb(string portfolioName)
@@ -2187,7 +2195,7 @@ namespace MoneyManager
 			foreach(DataRow portfolioRow in portfolioDT.Rows)
 			{
 				string stockSymbol = portfolioRow["Symbol"].ToString();
-				if(stockSymbol == null)
+				if(stockSymbol == "")
 				{
 					continue;
 				}

@@ -240,6 +240,8 @@ namespace MoneyManager
 		private void lstCateg_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			lstSubCateg.Items.Clear();
+			// Clearing the category list leaves no item selected.
+			if(lstCateg.SelectedItem == null) return;
 			string category = lstCateg.SelectedItem.ToString();
 			// Stays 0 if no category row has this name.
 			int categoryID = 0;
@@ -294,6 +296,8 @@ namespace MoneyManager
 		private void btnAddSubCateg_Click(object sender, System.EventArgs e)
 		{
 			if(lstCateg.SelectedItem == null) return;
+			// Empty input is ignored silently, as for categories.
+			if(txtSubCategory.Text == "") return;
 			string category = lstCateg.SelectedItem.ToString();
 			int categoryID = 0;
 			foreach(DataRow row in mgr.GetDataTable("CategoryTable").Rows)

@@ -31,8 +31,14 @@ namespace MoneyManager
 				XmlTextReader xr = new XmlTextReader(fileStream);
 				// ReadSchema loads the inline schema written by save, so the unique Key column and
 				// the string types come back.
-				ds.ReadXml(xr, XmlReadMode.ReadSchema );                
-				xr.Close();
+				try
+				{
+					ds.ReadXml(xr, XmlReadMode.ReadSchema );                
+				}
+				finally
+				{
+					xr.Close();
+				}
 				// A file with no tables still gets an empty key/value table, so lookups have a
 				// table to search.
 				if (ds.Tables.Count == 0 ) addKeyListTable();
@@ -42,10 +48,9 @@ namespace MoneyManager
 				ds = new DataSet("mmIniManager");
 				addKeyListTable();
 			}
-		}
-		~mmIniManager() {
+			// Saved when the process exits, which a finalizer is not sure to see.
 			if (saveAuto) {
-				save(fileName) ;
+				AppDomain.CurrentDomain.ProcessExit += delegate { save(fileName) ; };
 			}
 		}
 		private void addKeyListTable() {

@@ -394,6 +394,7 @@ namespace MoneyManager
             // the transaction ID, and Update Price passes 2 with ID 0.
             frmEnterInvTransaction form = new frmEnterInvTransaction(mgr, acctName, portfolioName, 0, 0);
             form.ShowDialog();
+            form.Dispose();
             gridRefresh();
         }
 
@@ -416,6 +417,7 @@ namespace MoneyManager
             frmEnterInvTransaction form = new frmEnterInvTransaction(mgr, acctName, portfolioName, 1,
                 Convert.ToInt32(gridRegister[row, 0].Tag));
             form.ShowDialog();
+            form.Dispose();
             gridRefresh();
         }
 
@@ -450,6 +452,7 @@ namespace MoneyManager
         {
             frmEnterInvTransaction form = new frmEnterInvTransaction(mgr, acctName, portfolioName, 0, 0);
             form.ShowDialog();
+            form.Dispose();
             gridRefresh();
         }
 
@@ -476,6 +479,7 @@ namespace MoneyManager
         {
             frmEnterInvTransaction form = new frmEnterInvTransaction(mgr, acctName, portfolioName, 2, 0);
             form.ShowDialog();
+            form.Dispose();
             gridRefresh();
 
         }
@@ -491,6 +495,7 @@ namespace MoneyManager
             {
                 form = new frmEnterInvTransaction(mgr, acctName, portfolioName, 0, 0);
                 form.ShowDialog();
+                form.Dispose();
                 gridRefresh();
                 return;
             }

@@ -532,6 +532,7 @@ namespace MoneyManager
 			// yet; the grid refreshes after the dialog whatever its result.
 			frmEnterInvestment frmTemp = new frmEnterInvestment(mgr,acctName,true,0);
 			frmTemp.ShowDialog();
+			frmTemp.Dispose();
 			gridRefresh();
 		}
 
@@ -559,6 +560,7 @@ namespace MoneyManager
 			{
 				this.gridRefresh();
 			}
+			frmTemp.Dispose();
 		}
 
 		private void buttonDelete_Click(object sender, System.EventArgs e)
@@ -589,6 +591,7 @@ namespace MoneyManager
 		{
 			frmEnterInvestment frmTemp = new frmEnterInvestment(mgr,acctName,true,0);
 			frmTemp.ShowDialog();
+			frmTemp.Dispose();
 			gridRefresh();
 		}
 
@@ -632,6 +635,7 @@ namespace MoneyManager
 			{
 				frmEnterInvestment frmTemp = new frmEnterInvestment(mgr,acctName,true,0);
 				frmTemp.ShowDialog();
+				frmTemp.Dispose();
 				gridRefresh();
 				return;
 			}
@@ -664,6 +668,7 @@ namespace MoneyManager
 			frmCheckingAccountDetails frmTemp = new frmCheckingAccountDetails(mgr,acctName,mgr.GetAccountType(acctName));
 			// The grid is not refreshed after this dialog.
 			frmTemp.ShowDialog();
+			frmTemp.Dispose();
 		}
 		#endregion
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace MoneyManager
@@ -208,30 +209,32 @@ namespace MoneyManager
 
         public int findNumTrans()
         {
-            StreamReader sr = new StreamReader(fileName);
-            int numTrans = 0;
-            string line = null;
-            while ((line = sr.ReadLine()) != null)
+            using (StreamReader sr = new StreamReader(fileName))
             {
-                // Every '^' line counts, including one that closes an Account block. So the array
-                // can hold more entries than transactions filled.
-                if (line.Length != 0) // if empty line, SKIP
+                int numTrans = 0;
+                string line = null;
+                while ((line = sr.ReadLine()) != null)
                 {
-                    // validate correctness of line feeds
-                    bool lineOK = isLineOK(line);
-                    if (lineOK == false)
+                    // Every '^' line counts, including one that closes an Account block. So the array
+                    // can hold more entries than transactions filled.
+                    if (line.Length != 0) // if empty line, SKIP
                     {
-                        throw new Exception("Problem reading QIF file. In-Correct format or Line Endings. The QIF Importer expects CRLF for each line.!");
-                    }
-                    switch (lineType(line))
-                    {
-                        case qifLineType.EOT:
-                            numTrans++;
-                            break;
+                        // validate correctness of line feeds
+                        bool lineOK = isLineOK(line);
+                        if (lineOK == false)
+                        {
+                            throw new Exception("Problem reading QIF file. In-Correct format or Line Endings. The QIF Importer expects CRLF for each line.!");
+                        }
+                        switch (lineType(line))
+                        {
+                            case qifLineType.EOT:
+                                numTrans++;
+                                break;
+                        }
                     }
                 }
+                return numTrans;
             }
-            return numTrans;
         }
 
         public bool parseFile()
@@ -245,141 +248,143 @@ namespace MoneyManager
                 return false;
             }
 
-            StreamReader sr = new StreamReader(fileName);
-            // instantiate the Transaction list
-            transList = new transactionDetails[numTrans];
-            for (int i = 0; i < numTrans; i++)
+            using (StreamReader sr = new StreamReader(fileName))
             {
-                transList[i] = new transactionDetails();
-            }
-
-            string line = null;
-            this.numLines = 0;
-            transIndex = 0;
-            while ((line = sr.ReadLine()) != null)
-            {
-                // Counts every line read, empty ones included.
-                this.numLines++;
-                if (line.Length != 0) // if empty line, SKIP
+                // instantiate the Transaction list
+                transList = new transactionDetails[numTrans];
+                for (int i = 0; i < numTrans; i++)
                 {
-                    // validate correctness of line feeds
-                    bool lineOK = isLineOK(line);
-                    if (lineOK == false)
-                    {
-                        throw new Exception("Problem reading QIF file. In-Correct format or Line Endings. The QIF Importer expects CRLF for each line.!");
-                    }
+                    transList[i] = new transactionDetails();
+                }
 
-                    switch (lineType(line))
+                string line = null;
+                this.numLines = 0;
+                transIndex = 0;
+                while ((line = sr.ReadLine()) != null)
+                {
+                    // Counts every line read, empty ones included.
+                    this.numLines++;
+                    if (line.Length != 0) // if empty line, SKIP
                     {
-                        case qifLineType.AccountType:
-                            accountType = getLineData(line);
-                            // The stored value drops the leading '!', so "!Type:Bank" compares as
-                            // "Type:Bank". Any other header except "Account" ends the parse with
-                            // false, leaving transList partly filled.
-                            if ((accountType != "Type:Bank") && (accountType != "Type:Cash") && (accountType != "Type:CCard"))
-                            {
-                                if (accountType == "Account")
+                        // validate correctness of line feeds
+                        bool lineOK = isLineOK(line);
+                        if (lineOK == false)
+                        {
+                            throw new Exception("Problem reading QIF file. In-Correct format or Line Endings. The QIF Importer expects CRLF for each line.!");
+                        }
+
+                        switch (lineType(line))
+                        {
+                            case qifLineType.AccountType:
+                                accountType = getLineData(line);
+                                // The stored value drops the leading '!', so "!Type:Bank" compares as
+                                // "Type:Bank". Any other header except "Account" ends the parse with
+                                // false, leaving transList partly filled.
+                                if ((accountType != "Type:Bank") && (accountType != "Type:Cash") && (accountType != "Type:CCard"))
                                 {
-                                    accountInfo = new accountDetails();
-                                    // This inner loop consumes the closing "^" itself. The outer
-                                    // loop never sees it, so transIndex does not advance for the
-                                    // account block, and numLines skips that line. Lines here
-                                    // bypass isLineOK, and empty ones fall to UnknownType and are
-                                    // ignored.
-                                    while ((line = sr.ReadLine()) != null && line != "^")
-                                    // loop read each Account line until EOT
+                                    if (accountType == "Account")
                                     {
-                                        this.numLines++;
-                                        switch (accountInfoType(line))
+                                        accountInfo = new accountDetails();
+                                        // This inner loop consumes the closing "^" itself. The outer
+                                        // loop never sees it, so transIndex does not advance for the
+                                        // account block, and numLines skips that line. Lines here
+                                        // bypass isLineOK, and empty ones fall to UnknownType and are
+                                        // ignored.
+                                        while ((line = sr.ReadLine()) != null && line != "^")
+                                        // loop read each Account line until EOT
                                         {
-                                            case qifAccountInfoType.Name:
-                                                accountInfo.name = getLineData(line);
-                                                break;
-                                            case qifAccountInfoType.AccountType:
-                                                accountInfo.type = getLineData(line);
-                                                break;
-                                            case qifAccountInfoType.Description:
-                                                accountInfo.description = getLineData(line);
-                                                break;
-                                            case qifAccountInfoType.CreditLimit:
-                                                accountInfo.creditLimit = getLineData(line);
-                                                break;
-                                            case qifAccountInfoType.BalanceDate:
-                                                // Convert.ToDateTime reads the date in the current
-                                                // culture's format.
-                                                accountInfo.balanceDate = Convert.ToDateTime(getLineData(line));
-                                                break;
-                                            case qifAccountInfoType.Balance:
-                                                // Parsed as single precision and then widened, so
-                                                // only about seven significant digits survive.
-                                                accountInfo.balance = Convert.ToSingle(getLineData(line));
-                                                break;
-                                        } // end of switch
-                                    } // end of while loop
-                                    // A file that ends inside the Account block still counts as a
-                                    // successful parse.
-                                    if (line == null)
-                                        return true;
+                                            this.numLines++;
+                                            switch (accountInfoType(line))
+                                            {
+                                                case qifAccountInfoType.Name:
+                                                    accountInfo.name = getLineData(line);
+                                                    break;
+                                                case qifAccountInfoType.AccountType:
+                                                    accountInfo.type = getLineData(line);
+                                                    break;
+                                                case qifAccountInfoType.Description:
+                                                    accountInfo.description = getLineData(line);
+                                                    break;
+                                                case qifAccountInfoType.CreditLimit:
+                                                    accountInfo.creditLimit = getLineData(line);
+                                                    break;
+                                                case qifAccountInfoType.BalanceDate:
+                                                    // Convert.ToDateTime reads the date in the current
+                                                    // culture's format.
+                                                    accountInfo.balanceDate = Convert.ToDateTime(getLineData(line));
+                                                    break;
+                                                case qifAccountInfoType.Balance:
+                                                    // QIF numbers use a dot for decimals, whatever the
+                                                    // culture.
+                                                    accountInfo.balance = Convert.ToDouble(getLineData(line), CultureInfo.InvariantCulture);
+                                                    break;
+                                            } // end of switch
+                                        } // end of while loop
+                                        // A file that ends inside the Account block still counts as a
+                                        // successful parse.
+                                        if (line == null)
+                                            return true;
+                                    }
+                                    else
+                                    {
+                                        return false;
+                                    }
                                 }
+                                break;
+                            case qifLineType.Payee:
+                                transList[transIndex].payee = getLineData(line);
+                                break;
+                            case qifLineType.Amount:
+                                // The sign is split off as the type. "T-25.50" gives amount 25.5 and
+                                // "W", and zero counts as "D". QIF numbers use a dot for decimals,
+                                // whatever the culture.
+                                double factor = Convert.ToDouble(getLineData(line), CultureInfo.InvariantCulture);
+                                // use absolute value here
+                                transList[transIndex].amount = Math.Abs(factor);
+                                // if factor is negative, the transaction is a withdrawal else it's a deposit
+                                if (factor < 0)
+                                    transList[transIndex].transType = "W";
                                 else
-                                {
-                                    return false;
-                                }
-                            }
-                            break;
-                        case qifLineType.Payee:
-                            transList[transIndex].payee = getLineData(line);
-                            break;
-                        case qifLineType.Amount:
-                            // The sign is split off as the type. "T-25.50" gives amount 25.5 and
-                            // "W", and zero counts as "D". Parsing follows the current culture's
-                            // number format.
-                            double factor = Convert.ToDouble(getLineData(line));
-                            // use absolute value here
-                            transList[transIndex].amount = Math.Abs(factor);
-                            // if factor is negative, the transaction is a withdrawal else it's a deposit
-                            if (factor < 0)
-                                transList[transIndex].transType = "W";
-                            else
-                                transList[transIndex].transType = "D";
-                            break;
-                        case qifLineType.Address:
-                            // Address lines are appended with no separator. "A12 Main" then "AFlat
-                            // 2" gives "12 MainFlat 2". The first append onto null yields just the
-                            // new text.
-                            transList[transIndex].address += getLineData(line);
-                            break;
-                        case qifLineType.Date:
-                            transList[transIndex].date = Convert.ToDateTime(getLineData(line));
-                            break;
-                        case qifLineType.TransNumber:
-                            transList[transIndex].transNumber = getLineData(line);
-                            break;
-                        case qifLineType.Memo:
-                            transList[transIndex].notes = getLineData(line);
-                            break;
-                        case qifLineType.Category:
-                            this.transList[this.transIndex].category = this.getLineData(line);
-                            break;
-                        // Split, memo-split, split-amount and status lines pass validation but are
-                        // not stored.
-                        case qifLineType.CategorySplit:
-                            break;
-                        case qifLineType.MemoSplit:
-                            break;
-                        case qifLineType.AmountSplit:
-                            break;
-                        case qifLineType.Status:
-                            break;
-                        case qifLineType.EOT:
-                            // Each transaction must end with '^'. Field lines after the last '^'
-                            // have no slot and throw IndexOutOfRangeException.
-                            this.transIndex++;
-                            break;
-                    }
-                } // end of if line empty
-            } // end of while loop
-            return true;
+                                    transList[transIndex].transType = "D";
+                                break;
+                            case qifLineType.Address:
+                                // Address lines are appended with no separator. "A12 Main" then "AFlat
+                                // 2" gives "12 MainFlat 2". The first append onto null yields just the
+                                // new text.
+                                transList[transIndex].address += getLineData(line);
+                                break;
+                            case qifLineType.Date:
+                                transList[transIndex].date = Convert.ToDateTime(getLineData(line));
+                                break;
+                            case qifLineType.TransNumber:
+                                transList[transIndex].transNumber = getLineData(line);
+                                break;
+                            case qifLineType.Memo:
+                                transList[transIndex].notes = getLineData(line);
+                                break;
+                            case qifLineType.Category:
+                                this.transList[this.transIndex].category = this.getLineData(line);
+                                break;
+                            // Split, memo-split, split-amount and status lines pass validation but are
+                            // not stored.
+                            case qifLineType.CategorySplit:
+                                break;
+                            case qifLineType.MemoSplit:
+                                break;
+                            case qifLineType.AmountSplit:
+                                break;
+                            case qifLineType.Status:
+                                break;
+                            case qifLineType.EOT:
+                                // Each transaction must end with '^'. Field lines after the last '^'
+                                // have no slot and throw IndexOutOfRangeException.
+                                this.transIndex++;
+                                break;
+                        }
+                    } // end of if line empty
+                } // end of while loop
+                return true;
+            }
         }
     }
 }

@@ -30,6 +30,19 @@ namespace MoneyManager
 		}
 
 		/// <summary>
+		/// Text for one CSV field: text holding a comma, a quote or a line break is put in quotes,
+		/// its quotes doubled, so the columns after it stay in place.
+		/// </summary>
+		public static string mmGetCSVField(string text)
+		{
+			if (text.IndexOfAny(new char[] {',', '"', '\r', '\n'}) < 0)
+			{
+				return text;
+			}
+			return "\"" + text.Replace("\"", "\"\"") + "\"";
+		}
+
+		/// <summary>
 		/// False for blank or non-numeric text; the message is shown then when show is true.
 		/// </summary>
 		public static bool mmIsStringDouble(string text, string message, bool show)

@@ -285,12 +285,8 @@ namespace MoneyManager
 		    	    {
 		    	        myNewRow = mgr.GetDataTable(currentAcctName).NewRow();
 		    	    }
-		    	    myNewRow["Holder Name"]     = holderName.Text;
-		    	    // Dates are stored as the picker's text in the short date pattern, and Load
-		    	    // puts that date back into the picker.
-		    	    myNewRow["Date of Deposit"] = depositDateTimePicker.Text;
                     // Checks stop at the first blank or invalid field, and the screen stays open
-                    // so the user can correct it.
+                    // so the user can correct it. No field of the row is changed before they pass.
                     if (mmUtility.mmIsStringDouble(depAmt.Text, "Deposit Amount is blank or invalid", true) == false)
                     {
                         return;
@@ -304,6 +300,10 @@ namespace MoneyManager
                     {
                         return;
                     }
+		    	    myNewRow["Holder Name"]     = holderName.Text;
+		    	    // Dates are stored as the picker's text in the short date pattern, and Load
+		    	    // puts that date back into the picker.
+		    	    myNewRow["Date of Deposit"] = depositDateTimePicker.Text;
                     // "{0:F}" stores the value as text with two decimals in the current culture,
                     // so 1234.5 is saved as "1234.50".
                     myNewRow["Deposit Amount"]  = string.Format("{0:F}", mmUtility.mmGetDouble(depAmt.Text));
@@ -366,6 +366,7 @@ namespace MoneyManager
 		    	{
 		    		frmCheckingAccountDetails ckDetails = new frmCheckingAccountDetails(mgr, currentAcctName, mgr.GetAccountType(currentAcctName));
 		    		ckDetails.ShowDialog();
+		    		ckDetails.Dispose();
 		    	}
 		    #endregion
 		}

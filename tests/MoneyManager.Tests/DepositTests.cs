@@ -28,6 +28,11 @@ namespace MoneyManager.Tests
 			Assert.Equal(1050.0, row["Maturity Amount"]);
 			Assert.Equal(1000, mgr.GetAccountBalance("Fund"));
 
+			UI.Set(screen, "holderName", "Bob");
+			UI.Set(screen, "depAmt", "abc");
+			Assert.Single(UI.Messages(() => UI.Click(screen, "buttonUpdate")));
+			Assert.Equal("Ann", row["Holder Name"]);
+
 			mmDepositScreen reopened = UI.Host(new mmDepositScreen(mgr, "Fund", new frmMain()));
 			Assert.Equal("1,000.00", UI.Find<TextBox>(reopened, "depAmt").Text);
 			Assert.Equal(DateTime.Today, UI.Find<DateTimePicker>(reopened, "depositDateTimePicker").Value.Date);

@@ -26,6 +26,7 @@ namespace MoneyManager.Tests
 			row["TransCode"] = "W";
 			row["Trans Amount"] = 1234.5;
 			row["C"] = "R";
+			row["Notes"] = "milk, \"bio\" eggs";
 			frmEnterCheckingTransaction.setCategory(mgr, row, "Food : Groceries");
 			mgr.AddCheckingRow("Bank", row);
 			DataRow deposit = mgr.GetDataTable("Fund").NewRow();
@@ -33,6 +34,9 @@ namespace MoneyManager.Tests
 			deposit["Date of Deposit"] = deposit["Maturity Date"] = new DateTime(2026, 1, 1);
 			deposit["Deposit Amount"] = deposit["Interest Rate"] = deposit["Maturity Amount"] = 5.0;
 			mgr.AddDepositsRow("Fund", deposit);
+			DataRow second = mgr.GetDataTable("Fund").NewRow();
+			second.ItemArray = deposit.ItemArray;
+			mgr.AddDepositsRow("Fund", second);
 			string csv = UI.TempFile(".csv"), html = UI.TempFile(".html");
 
 			mgr.ExportCSV(csv, true, "", true, DateTime.MinValue, DateTime.MaxValue);
@@ -40,13 +44,15 @@ namespace MoneyManager.Tests
 
 			string csvText = File.ReadAllText(csv);
 			Assert.Contains("Checking Account Transactions: Bank Balance: -234.50", csvText);
-			Assert.Contains(new DateTime(2026, 12, 1).ToShortDateString() + ",Grocer,-1234.50,,Reconciled,Food : Groceries,", csvText);
+			Assert.Contains(new DateTime(2026, 12, 1).ToShortDateString() + ",Grocer,-1234.50,,Reconciled,Food : Groceries,\"milk, \"\"bio\"\" eggs\"", csvText);
+			Assert.Contains("Deposit Account: Fund Balance: 10.00", csvText);
 			Assert.Contains("Ann," + new DateTime(2026, 1, 1).ToShortDateString() + ",5.00,5.00,5.00,", csvText);
 			Assert.Contains("Portfolio Account: Stocks", csvText);
 			string htmlText = File.ReadAllText(html);
 			Assert.Matches("<style[^>]*>[^<]*td.accthdr[^<]*</style></head>", htmlText);
 			Assert.Contains("<td>Grocer</td><td>-1,234.50</td>", htmlText);
 			Assert.Contains("Deposit Account: Fund", htmlText);
+			Unlocked(mmEnvironmentSettings.htmlStyleHeader);
 			File.Delete(csv);
 			File.Delete(html);
 		}
@@ -75,6 +81,25 @@ namespace MoneyManager.Tests
 			Assert.Equal("D", rows[1]["TransCode"]);
 			Assert.Equal(DBNull.Value, rows[1]["Category"]);
 			Assert.Contains("Balance: 1,974.50", UI.Find<Label>(register, "labelBalance").Text);
+			Unlocked(file);
+			File.Delete(file);
+		}
+
+		/// <summary>Nothing holds the file open any more.</summary>
+		private static void Unlocked(string file)
+		{
+			new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
+		}
+
+		[Fact]
+		public void QifNumbersKeepTheirDotDecimalsUnderACommaCulture()
+		{
+			string file = Qif("!Account", "NBank", "TBank", "$1234567.89", "^", "!Type:Bank", "D12/01/2026", "T-25.50", "^");
+			mmQIFImport qif = new mmQIFImport(file);
+
+			UI.InCommaCulture(() => Assert.True(qif.parseFile()));
+
+			Assert.Equal(new[] {1234567.89, 25.5}, new[] {qif.accountInfo.balance, qif.transList[0].amount});
 			File.Delete(file);
 		}
 
@@ -84,12 +109,17 @@ namespace MoneyManager.Tests
 			mmCheckingRegister register = UI.Host(new mmCheckingRegister(mgr, "Bank", new frmMain()));
 			string bad = Qif("!Type:Bank", "D12/01/2026", "T-25.50", "^", "Xbad line", "^");
 			string empty = Qif("!Type:Bank", "D12/01/2026");
+			string investments = Qif("!Type:Invst", "D12/01/2026", "T-25.50", "^");
 
 			Assert.Single(UI.Messages(() => register.importQIF(bad)));
 			Assert.Single(UI.Messages(() => register.importQIF(empty)));
+			Assert.Single(UI.Messages(() => register.importQIF(investments)));
 			Assert.Equal(0, mgr.GetDataTable("Bank").Rows.Count);
+			Unlocked(bad);
+			Unlocked(investments);
 			File.Delete(bad);
 			File.Delete(empty);
+			File.Delete(investments);
 		}
 
 		[Fact]

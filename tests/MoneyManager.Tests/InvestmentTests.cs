@@ -192,6 +192,7 @@ namespace MoneyManager.Tests
 				SourceGrid2.Grid portfolio = UI.Find<SourceGrid2.Grid>(Screen(), "gridRegister");
 				Assert.Equal("415.20", portfolio[2, 4].Value);
 				Assert.Equal(0, mgr.GetDataTable("Blue").Rows.Count);
+				UI.InCommaCulture(() => Assert.Equal(415.2, mgr.GetStockPriceFromWeb("MSFT")));
 			}
 			finally
 			{

@@ -75,6 +75,8 @@ namespace MoneyManager.Tests
 			main.OpenFile(file, "secret1", true);
 
 			Assert.Single(UI.Messages(() => Assert.False(main.OpenFile(file, "wrongpw", true))));
+			// A one-letter password gives a weak DES key, which cannot save.
+			Assert.Single(UI.Messages(() => Assert.False(main.SaveFile(file, "s", true))));
 			// The failed open let go of the file, so Save writes it.
 			Assert.Empty(UI.Messages(() => Assert.True(main.SaveFile(file, "secret1", true))));
 			Assert.Single(UI.Messages(() => Assert.False(main.OpenFile(file + ".missing", "", false))));
@@ -82,6 +84,28 @@ namespace MoneyManager.Tests
 			Assert.Equal(4, ((SourceGrid2.Grid)Screen()).RowsCount);
 			Assert.Contains(file, main.Text);
 			File.Delete(file);
+		}
+
+		[Fact]
+		public void VersionTwoFileEncryptedAndCompressedOpensConvertedAndIsLeftAsItWas()
+		{
+			MoneyMgr old = SampleData();
+			old.GetVersionInfoTableRow()["DataVersion"] = 2;
+			string plain = UI.TempFile(".xml"), file = UI.TempFile(".xml");
+			old.Save(plain, false, "", false);
+			File.WriteAllText(plain, File.ReadAllText(plain).Replace("xs:double", "xs:float"), System.Text.Encoding.Unicode);
+			new MoneyMgr(plain, true, false, "", false).Save(file, true, "secret1", true);
+			byte[] saved = File.ReadAllBytes(file);
+
+			Assert.Empty(UI.Messages(() => Assert.True(main.OpenFile(file, "secret1", true))));
+			Assert.Empty(UI.Messages(() => Assert.True(main.OpenFile(file, "secret1", true))));
+
+			Assert.Equal("100.00", ((SourceGrid2.Grid)Screen())[3, 3].Value);
+			Assert.Equal(3, UI.Manager(main).GetVersionInfoForFile());
+			Assert.Equal(saved, File.ReadAllBytes(file));
+			File.Delete(plain);
+			File.Delete(file);
+			File.Delete(Path.ChangeExtension(file, null) + "_bak.xml");
 		}
 
 		[Fact]

@@ -126,6 +126,18 @@ namespace MoneyManager.Tests
 			return Answering(DialogResult.OK, action);
 		}
 
+		/// <summary>Runs the action under a culture that writes 1.234,5 for 1234.5.</summary>
+		public static void InCommaCulture(Action action)
+		{
+			System.Globalization.CultureInfo culture = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.GetCultureInfo("en-US").Clone();
+			culture.NumberFormat.NumberDecimalSeparator = ",";
+			culture.NumberFormat.NumberGroupSeparator = ".";
+			System.Globalization.CultureInfo saved = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			try { action(); }
+			finally { System.Threading.Thread.CurrentThread.CurrentCulture = saved; }
+		}
+
 		public static string TempFile(string extension)
 		{
 			return Path.Combine(Path.GetTempPath(), "mmtest-" + Guid.NewGuid().ToString("N") + extension);
