@@ -296,7 +296,7 @@ namespace MoneyManager
 			this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Enter Investment Transaction";
-			this.Load += new System.EventHandler(this.frmEnterCheckingTransaction_Load);
+			this.Load += new System.EventHandler(this.frmEnterInvTransaction_Load);
 			this.groupBox1.ResumeLayout(false);
 			this.ResumeLayout(false);
 
@@ -409,7 +409,7 @@ namespace MoneyManager
 			this.Close();
 		}
 
-		private void frmEnterCheckingTransaction_Load(object sender, System.EventArgs e)
+		private void frmEnterInvTransaction_Load(object sender, System.EventArgs e)
 		{
 			// Setting index 0 first raises SelectedIndexChanged and lays out the Buy controls. An
 			// edited row whose code matches none of the three keeps this layout.

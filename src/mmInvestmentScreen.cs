@@ -234,7 +234,7 @@ namespace MoneyManager
                                                                            this.panel1});
             this.Name = "mmInvestmentScreen";
             this.Size = new System.Drawing.Size(672, 576);
-            this.Load += new System.EventHandler(this.mmPortfolioScreen_Load);
+            this.Load += new System.EventHandler(this.mmInvestmentScreen_Load);
             this.panel1.ResumeLayout(false);
             this.panel2.ResumeLayout(false);
             this.groupBox1.ResumeLayout(false);
@@ -247,7 +247,7 @@ namespace MoneyManager
         /// The grid is built on Load rather than in the constructor. The context menu is attached
         /// to the grid here, so right-clicking the grid shows New, Edit and Delete.
         /// </summary>
-        private void mmPortfolioScreen_Load(object sender, System.EventArgs e)
+        private void mmInvestmentScreen_Load(object sender, System.EventArgs e)
         {
             gridRegister.ContextMenu = contextMenu2;
 

@@ -83,7 +83,7 @@ namespace MoneyManager
 		
 		#region Windows Forms designer generated code
 		private System.Windows.Forms.Panel panel1;
-		private System.Windows.Forms.Button button1;
+		private System.Windows.Forms.Button buttonEditAccount;
 		private System.Windows.Forms.Panel panel2;
 		private System.Windows.Forms.Button buttonDelAccount;
 		private System.Windows.Forms.GroupBox groupBox1;
@@ -130,7 +130,7 @@ namespace MoneyManager
 		{
 			this.components = new System.ComponentModel.Container();
 			this.panel1 = new System.Windows.Forms.Panel();
-			this.button1 = new System.Windows.Forms.Button();
+			this.buttonEditAccount = new System.Windows.Forms.Button();
 			this.panel2 = new System.Windows.Forms.Panel();
 			this.gridRegister = new SourceGrid2.Grid();
 			this.buttonDelAccount = new System.Windows.Forms.Button();
@@ -159,26 +159,26 @@ namespace MoneyManager
 				| System.Windows.Forms.AnchorStyles.Right)));
 			this.panel1.BackColor = System.Drawing.SystemColors.InactiveCaptionText;
 			this.panel1.Controls.AddRange(new System.Windows.Forms.Control[] {
-																				  this.button1,
+																				  this.buttonEditAccount,
 																				  this.panel2,
 																				  this.buttonDelAccount});
 			this.panel1.Name = "panel1";
 			this.panel1.Size = new System.Drawing.Size(672, 512);
 			this.panel1.TabIndex = 3;
 			// 
-			// button1
+			// buttonEditAccount
 			// 
-			this.button1.Anchor = (System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right));
-			this.button1.BackColor = System.Drawing.Color.SlateGray;
-			this.button1.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-			this.button1.ForeColor = System.Drawing.Color.Cornsilk;
-			this.button1.Location = new System.Drawing.Point(416, 8);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(120, 24);
-			this.button1.TabIndex = 6;
-			this.button1.Text = "Edit Account";
-			this.toolTipPort.SetToolTip(this.button1, "Edit the portfolio account");
-			this.button1.Click += new System.EventHandler(this.buttonEditAccount_Click);
+			this.buttonEditAccount.Anchor = (System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right));
+			this.buttonEditAccount.BackColor = System.Drawing.Color.SlateGray;
+			this.buttonEditAccount.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+			this.buttonEditAccount.ForeColor = System.Drawing.Color.Cornsilk;
+			this.buttonEditAccount.Location = new System.Drawing.Point(416, 8);
+			this.buttonEditAccount.Name = "buttonEditAccount";
+			this.buttonEditAccount.Size = new System.Drawing.Size(120, 24);
+			this.buttonEditAccount.TabIndex = 6;
+			this.buttonEditAccount.Text = "Edit Account";
+			this.toolTipPort.SetToolTip(this.buttonEditAccount, "Edit the portfolio account");
+			this.buttonEditAccount.Click += new System.EventHandler(this.buttonEditAccount_Click);
 			// 
 			// panel2
 			// 

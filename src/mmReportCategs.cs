@@ -25,7 +25,7 @@ namespace MoneyManager
 		private SourceGrid2.Grid gridRegister;
 		private SourceGrid2.Grid gridEntry;
 		private System.Windows.Forms.Panel panel1;
-		private System.Windows.Forms.ToolTip toolTipBD;
+		private System.Windows.Forms.ToolTip toolTipReport;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Label label2;
 		private System.Windows.Forms.RadioButton radioButtonAll;
@@ -103,7 +103,7 @@ namespace MoneyManager
 			this.gridRegister = new SourceGrid2.Grid();
 			this.gridEntry = new SourceGrid2.Grid();
 			this.panel1 = new System.Windows.Forms.Panel();
-			this.toolTipBD = new System.Windows.Forms.ToolTip(this.components);
+			this.toolTipReport = new System.Windows.Forms.ToolTip(this.components);
 			this.checkBoxNonZero = new System.Windows.Forms.CheckBox();
 			this.groupBox1.SuspendLayout();
 			this.panel2.SuspendLayout();
@@ -200,7 +200,7 @@ namespace MoneyManager
 			this.buttonGenerate.Size = new System.Drawing.Size(112, 23);
 			this.buttonGenerate.TabIndex = 0;
 			this.buttonGenerate.Text = "Generate Report";
-			this.toolTipBD.SetToolTip(this.buttonGenerate, "Select a bill or deposit to enter into your account");
+			this.toolTipReport.SetToolTip(this.buttonGenerate, "Select a bill or deposit to enter into your account");
 			this.buttonGenerate.Click += new System.EventHandler(this.buttonGenerate_Click);
 			// 
 			// panel2
@@ -289,7 +289,7 @@ namespace MoneyManager
 			this.Controls.Add(this.groupBox1);
 			this.Name = "mmReportCategs";
 			this.Size = new System.Drawing.Size(672, 576);
-			this.Load += new System.EventHandler(this.mmBillsDeposits_Load);
+			this.Load += new System.EventHandler(this.mmReportCategs_Load);
 			this.groupBox1.ResumeLayout(false);
 			this.panel2.ResumeLayout(false);
 			this.gridRegister.ResumeLayout(false);
@@ -299,7 +299,7 @@ namespace MoneyManager
 		}
 		#endregion
 
-		private void mmBillsDeposits_Load(object sender, System.EventArgs e)
+		private void mmReportCategs_Load(object sender, System.EventArgs e)
 		{
 			gridRegister.Selection.BorderMode = SourceGrid2.SelectionBorderMode.None;			
 
@@ -334,7 +334,7 @@ namespace MoneyManager
 			}
 
 		
-			WantedBDBehavior wantedBDBehavior = new WantedBDBehavior(this);
+			WantedReportBehavior wantedReportBehavior = new WantedReportBehavior(this);
 
 			// Data rows start at 1 because row 0 is the header.
 			int currentRowIndex = 1;
@@ -453,11 +453,11 @@ namespace MoneyManager
 		}
 		
 
-		public class WantedBDBehavior : SourceGrid2.BehaviorModels.IBehaviorModel
+		public class WantedReportBehavior : SourceGrid2.BehaviorModels.IBehaviorModel
 		{
 			private mmReportCategs regControl;
 			
-			public WantedBDBehavior(mmReportCategs RegControl)
+			public WantedReportBehavior(mmReportCategs RegControl)
 			{
 				regControl = RegControl;
 			}
