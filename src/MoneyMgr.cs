@@ -762,10 +762,10 @@ namespace MoneyManager
 									new string[]{"Transfer"}};
 			for(int i = 0; i < categories.GetLength(0); i++)
 			{
-				DataRow catRowPent = GetDataTable("CategoryTable").NewRow();
-				catRowPent["Category Name"] = categories[i][0];
-				GetDataTable("CategoryTable").Rows.Add(catRowPent);
-				int cid = (int)catRowPent["Category ID"];
+				DataRow catRowParent = GetDataTable("CategoryTable").NewRow();
+				catRowParent["Category Name"] = categories[i][0];
+				GetDataTable("CategoryTable").Rows.Add(catRowParent);
+				int cid = (int)catRowParent["Category ID"];
 				for(int j = 1; j < categories[i].Length; j++)
 				{
 					DataRow catRowCh = GetDataTable("SubCategoryTable").NewRow();
@@ -1821,9 +1821,9 @@ namespace MoneyManager
 		public bool DeletePayee(string payeeName, bool showMessage)
 		{
 			DataTable dataTable = GetDataTable("AccountListTable");
-			foreach(DataRow accounRow in dataTable.Rows)
+			foreach(DataRow accountRow in dataTable.Rows)
 			{
-				if(payeeName == accounRow["Account Name"].ToString())
+				if(payeeName == accountRow["Account Name"].ToString())
 				{
 					if(showMessage==true)
 					{

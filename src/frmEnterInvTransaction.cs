@@ -389,14 +389,14 @@ namespace MoneyManager
 			{
 				// Editing copies the values onto the stored row, so transRow itself is never added
 				// to the table.
-				DataRow bTR = mgr.GetStockInvestmentTransactionRow(acctName, transID);
-				bTR["Date"] = transRow["Date"];
-				bTR["TransCode"] = transRow["TransCode"];
-				bTR["Num Shares"] = transRow["Num Shares"];
-				bTR["Price Per Share"] = transRow["Price Per Share"];
-				bTR["Commission"] = transRow["Commission"];				
-				bTR["Amount"] = transRow["Amount"];
-				bTR["Notes"] = transRow["Notes"];
+				DataRow storedRow = mgr.GetStockInvestmentTransactionRow(acctName, transID);
+				storedRow["Date"] = transRow["Date"];
+				storedRow["TransCode"] = transRow["TransCode"];
+				storedRow["Num Shares"] = transRow["Num Shares"];
+				storedRow["Price Per Share"] = transRow["Price Per Share"];
+				storedRow["Commission"] = transRow["Commission"];				
+				storedRow["Amount"] = transRow["Amount"];
+				storedRow["Notes"] = transRow["Notes"];
 			}
 			else // Only other times are new entries
 			{

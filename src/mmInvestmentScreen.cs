@@ -545,14 +545,14 @@ namespace MoneyManager
 
             protected override void DrawCell_Background(SourceGrid2.Cells.ICellVirtual p_Cell, SourceGrid2.Position p_CellPosition, PaintEventArgs e, Rectangle p_ClientRectangle)
             {
-                Color realBackClor = this.BackColor;
+                Color realBackColor = this.BackColor;
 
                 // Row 0 gives remainder 0, so the first row gets BackColor2, which defaults to
                 // Gray.
                 if (p_CellPosition.Row % 2 == 0)
-                    realBackClor = this.BackColor2;
+                    realBackColor = this.BackColor2;
 
-                using (SolidBrush br = new SolidBrush(realBackClor))
+                using (SolidBrush br = new SolidBrush(realBackColor))
                 {
                     e.Graphics.FillRectangle(br, p_ClientRectangle);
                 }

@@ -404,9 +404,9 @@ namespace MoneyManager
 			if (gridRegister.RowsCount > 1)
 				gridRegister.Rows.RemoveRange(1,gridRegister.RowsCount-1);
 
-			IBehaviorModel behavoir;
+			IBehaviorModel behavior;
 			// One behavior instance is shared by every data cell of this refresh.
-			behavoir	= new WantedBehaviorPS(this);
+			behavior	= new WantedBehaviorPS(this);
 			
 			// start fill grid with new values 
 			gridRegister.Redim(mgr.GetDataTable(acctName).Rows.Count+1,6);
@@ -455,22 +455,22 @@ namespace MoneyManager
 				gridRegister[newRowIndex,1] = new Cells.Real.Cell(r["Fund Name"],typeof(String));
 				gridRegister[newRowIndex,1].VisualModel = sgStyles.modelAlternateRowColor;
 				gridRegister[newRowIndex,1].DataModel = sgStyles.stringCellEditor;
-				gridRegister[newRowIndex,1].Behaviors.Add(behavoir);
+				gridRegister[newRowIndex,1].Behaviors.Add(behavior);
 				
 				gridRegister[newRowIndex,2] = new Cells.Real.Cell(r["Symbol"],typeof(String));
 				gridRegister[newRowIndex,2].VisualModel = sgStyles.modelAlternateRowColor;
 				gridRegister[newRowIndex,2].DataModel = sgStyles.stringCellEditor;
-				gridRegister[newRowIndex,2].Behaviors.Add(behavoir);
+				gridRegister[newRowIndex,2].Behaviors.Add(behavior);
 
 				gridRegister[newRowIndex,3] = new Cells.Real.Cell(mmUtility.mmGetStringFromNumber(System.Convert.ToDouble(r["Total Shares"])),typeof(String));
 				gridRegister[newRowIndex,3].VisualModel = sgStyles.modelAlternateRowColorNumbers;
 				gridRegister[newRowIndex,3].DataModel = sgStyles.doubleCellEditor;
-				gridRegister[newRowIndex,3].Behaviors.Add(behavoir);
+				gridRegister[newRowIndex,3].Behaviors.Add(behavior);
 
 				gridRegister[newRowIndex,4] = new Cells.Real.Cell(mmUtility.mmGetStringFromNumber(System.Convert.ToDouble(r["Current Price"])),typeof(String));
 				gridRegister[newRowIndex,4].VisualModel = sgStyles.modelAlternateRowColorNumbers;
 				gridRegister[newRowIndex,4].DataModel = sgStyles.doubleCellEditor;
-				gridRegister[newRowIndex,4].Behaviors.Add(behavoir);
+				gridRegister[newRowIndex,4].Behaviors.Add(behavior);
 
 				// Current value is computed here and not stored: 12.5 shares at 40.00 gives
 				// 500.00.
@@ -478,7 +478,7 @@ namespace MoneyManager
 				gridRegister[newRowIndex,5] = new Cells.Real.Cell(mmUtility.mmGetStringFromNumber(cv),typeof(String));
 				gridRegister[newRowIndex,5].VisualModel = sgStyles.modelAlternateRowColorNumbers;
 				gridRegister[newRowIndex,5].DataModel = sgStyles.doubleCellEditor;
-				gridRegister[newRowIndex,5].Behaviors.Add(behavoir);
+				gridRegister[newRowIndex,5].Behaviors.Add(behavior);
 
 				newRowIndex++;
 			}
