@@ -275,7 +275,7 @@ namespace MoneyManager
 
 		public bool ExportCSVDeposit(StreamWriter sr, string acctName)
 		{
-			sr.WriteLine("Deposit Account: " + acctName + " Balance: " + mmUtility.mmGetStringFromNumber(GetAccountBalance(Convert.ToString(acctName))));
+			sr.WriteLine("Deposit Account: " + acctName + " Balance: " + mmUtility.mmGetStringFromNumber(GetAccountBalance(acctName)));
             string myLine2="";
             
             sr.WriteLine("Holder Name, Date of Deposit, Deposit Amount, Interest Rate, Maturity Amount, Maturity Date");
@@ -306,7 +306,7 @@ namespace MoneyManager
 
 		public bool ExportHTMLDeposit(StreamWriter sr, string acctName)
 		{
-			sr.WriteLine("<table><tr><td class=\"accthdr\">Deposit Account: " + acctName + " Balance: " + mmUtility.mmGetStringFromNumber(GetAccountBalance(Convert.ToString(acctName))) + "</td></tr></table>");
+			sr.WriteLine("<table><tr><td class=\"accthdr\">Deposit Account: " + acctName + " Balance: " + mmUtility.mmGetStringFromNumber(GetAccountBalance(acctName)) + "</td></tr></table>");
 			string myLine = "";
 
 			sr.WriteLine("<table><tr><td class=\"hdr\">Holder Name</td><td class=\"hdr\">Date of Deposit</td><td class=\"hdr\">Deposit Amount</td><td class=\"hdr\">Interest Rate</td><td class=\"hdr\">Maturity Amount</td><td class=\"hdr\">Maturity Date</td></tr>");
@@ -335,7 +335,7 @@ namespace MoneyManager
 
 		public bool ExportCSVPortfolio(StreamWriter sr, string acctName)
 		{
-			sr.WriteLine("Portfolio Account: " + acctName + " Balance: " + mmUtility.mmGetStringFromNumber(GetAccountBalance(Convert.ToString(acctName))));
+			sr.WriteLine("Portfolio Account: " + acctName + " Balance: " + mmUtility.mmGetStringFromNumber(GetAccountBalance(acctName)));
 			sr.WriteLine("Investment Name, Fund Name, Symbol, Total Shares, Current Price, Value");
 			string myLine = "";
 
@@ -363,7 +363,7 @@ namespace MoneyManager
 
 		public bool ExportHTMLPortfolio(StreamWriter sr, string acctName)
 		{
-			sr.WriteLine("<table><tr><td class=\"accthdr\">Portfolio Account: " + acctName + " Balance: " + mmUtility.mmGetStringFromNumber(GetAccountBalance(Convert.ToString(acctName))) + "</td></tr></table>");
+			sr.WriteLine("<table><tr><td class=\"accthdr\">Portfolio Account: " + acctName + " Balance: " + mmUtility.mmGetStringFromNumber(GetAccountBalance(acctName)) + "</td></tr></table>");
 			string myLine = "";
 
 			sr.WriteLine("<table><tr><td class=\"hdr\">Investment Name</td><td class=\"hdr\">Fund Name</td><td class=\"hdr\">Symbol</td><td class=\"hdr\">Total Shares</td><td class=\"hdr\">Current Price</td><td class=\"hdr\">Value</td></tr>");
@@ -396,7 +396,7 @@ namespace MoneyManager
 
 		public bool ExportCSVChecking(StreamWriter sr, string acctName, bool allDates, DateTime begin, DateTime end)
 		{
-			sr.WriteLine("Checking Account Transactions: " + acctName + " Balance: " + mmUtility.mmGetStringFromNumber(GetAccountBalance(Convert.ToString(acctName))));
+			sr.WriteLine("Checking Account Transactions: " + acctName + " Balance: " + mmUtility.mmGetStringFromNumber(GetAccountBalance(acctName)));
 			if (allDates == false)
 			{
 				sr.WriteLine("Transactions from: " + begin.ToShortDateString() + " to: " + end.ToShortDateString());
@@ -480,7 +480,7 @@ namespace MoneyManager
 
 		public bool ExportHTMLChecking(StreamWriter sw, string acctName, bool allDates, DateTime begin, DateTime end)
 		{
-			sw.WriteLine("<table><tr><td class=\"accthdr\">Checking Account Transactions: " + acctName + " Balance: " + mmUtility.mmGetStringFromNumber(GetAccountBalance(Convert.ToString(acctName))) + "</td></tr></table>");
+			sw.WriteLine("<table><tr><td class=\"accthdr\">Checking Account Transactions: " + acctName + " Balance: " + mmUtility.mmGetStringFromNumber(GetAccountBalance(acctName)) + "</td></tr></table>");
 			if (allDates == false)
 			{
 				sw.WriteLine("<table><tr><td>Transactions from: " + begin.ToShortDateString() + " to: " + end.ToShortDateString() + "</td></tr></table>");
@@ -1404,7 +1404,7 @@ namespace MoneyManager
 			{
 				if(Convert.ToString(drow[0]) == acctName)
 				{
-					return Convert.ToString(drow["Account Type"].ToString()) ;
+					return drow["Account Type"].ToString();
 				}
 			}
 
@@ -1417,7 +1417,7 @@ namespace MoneyManager
 
 			foreach(DataRow drow in dataTable.Rows)
 			{
-                if(Convert.ToString(drow["Account Name"].ToString()) == acctName)
+                if(drow["Account Name"].ToString() == acctName)
 				{
 					return drow;
 				}
@@ -2186,7 +2186,7 @@ namespace MoneyManager
 			{
 				throw new Exception("Unable to get data");
 			}
-            return Convert.ToDouble(stockStrs[1].ToString(), CultureInfo.InvariantCulture);
+            return Convert.ToDouble(stockStrs[1], CultureInfo.InvariantCulture);
         }
 
 		public bool updateStockPricesFromWeb(string portfolioName)

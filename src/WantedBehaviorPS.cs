@@ -30,7 +30,7 @@ namespace MoneyManager
 		{
 			if (e.KeyEventArgs.KeyCode == Keys.Enter)
 			{
-				int nRowNum = ((PositionEventArgs)e).Position.Row;
+				int nRowNum = e.Position.Row;
 				// Row -1 means the key event has no cell position, so stop before the row is used.
 				if (nRowNum == -1) return;
 			}

@@ -526,7 +526,7 @@ namespace MoneyManager
             /// Copy constructor used by Clone; it carries over BackColor2 along with the base
             /// settings.
             /// </summary>
-            public CommonAlternate(CommonAlternate p_Source, bool p_bReadOnly) : base((SourceGrid2.VisualModels.Common)p_Source, p_bReadOnly)
+            public CommonAlternate(CommonAlternate p_Source, bool p_bReadOnly) : base(p_Source, p_bReadOnly)
             {
                 m_BackColor2 = p_Source.m_BackColor2;
             }
