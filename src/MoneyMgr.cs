@@ -38,9 +38,7 @@ namespace MoneyManager
 		/// </summary>
 		public bool isMergeNeeded(string fileName, bool creating)
 		{
-
-			bool returnValue = false;
-			return returnValue;
+			return false;
 		}
 
 		public MoneyMgr(string fileName, bool creating, bool encrypt, string key, bool compress)
@@ -163,11 +161,9 @@ namespace MoneyManager
 			StreamWriter fsw = new StreamWriter(newFileName2);
 
 			string myLine="";
-			string myLine2="";
 			while ((myLine=fsr.ReadLine())!=null)
 			{
-				myLine2 = myLine.Replace("float","double");
-				fsw.WriteLine(myLine2);
+				fsw.WriteLine(myLine.Replace("float","double"));
 			}
 			fsr.Close();
 			fsw.Close();
@@ -1126,8 +1122,7 @@ namespace MoneyManager
 		public DataRow GetVersionInfoTableRow()
 		{
 			DataTable tableVersionInfo = GetDataTable("VersionInfoTable");
-			DataRow drow = tableVersionInfo.Rows[0];
-			return drow;
+			return tableVersionInfo.Rows[0];
 		}
 
 		public int GetVersionInfoForFile()
@@ -1978,11 +1973,9 @@ namespace MoneyManager
 		{
 			double returnVal = 0;
 			DataTable dataTable = GetDataTable(acctName);
-			double temp;
 			foreach(DataRow dr in dataTable.Rows)
 			{
-				temp = Convert.ToDouble(dr["Total Shares"])*Convert.ToDouble(dr["Current Price"]);
-				returnVal += temp;
+				returnVal += Convert.ToDouble(dr["Total Shares"])*Convert.ToDouble(dr["Current Price"]);
 			}
 			return returnVal;
 		}

@@ -203,8 +203,7 @@ namespace MoneyManager
         {
             // Drops the one-character field code, so "PGrocer" becomes "Grocer". A one-character
             // line such as "^" gives an empty string. Callers never pass an empty line here.
-            string retVal = line.Substring(1, line.Length - 1);
-            return retVal;
+            return line.Substring(1, line.Length - 1);
         }
 
         public int findNumTrans()
